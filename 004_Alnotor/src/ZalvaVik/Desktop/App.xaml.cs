@@ -11,23 +11,12 @@ using System.Windows.Media;
 using Alnotor.Common;
 using Alnotor.Warehouse;
 using Alnotor.Warehouse.Com;
-using Alnotor.Warehouse.Com.Inventory;
-using Alnotor.Warehouse.Com.Orders;
-using Alnotor.Warehouse.Events;
-using Alnotor.Warehouse.Messaging;
-using Alnotor.Warehouse.Process.Zebra;
-using Alnotor.Warehouse.Process;
-using Alnotor.Collections;
-using Alnotor.Logistics.Com;
 
 using Alnotor.Infrastructure;
-using Alnotor.DataCollection.DataAccess;
 using Alnotor.ZalvaVik.Desktop.Products;
 using Alnotor.ZalvaVik.Desktop.Support;
 using System.Windows.Threading;
-using Alnotor.ZalvaVik.Desktop.Assessment;
 using System.Resources;
-using Alnotor.ZalvaVik.Desktop.Comm;
 using System.Security;
 using System.Security.Cryptography.X509Certificates;
 
