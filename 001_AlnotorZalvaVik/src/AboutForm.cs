@@ -22,7 +22,7 @@ namespace Alnotor.ZalvaVik
             {
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleCenter,
-                Text = "ZalvaVik: Терминальный обмен данными с ТСД\r\n" + Application.ProductName + ", версия " + Application.ProductVersion
+                Text = "ZalvaVik: Терминальный обмен данными с ТСД\r\n" + Application.ProductName + ", версия " + typeof(AboutForm).Assembly.GetName().Version
             });
             Controls.Add(ok);
             AcceptButton = CancelButton = ok;
