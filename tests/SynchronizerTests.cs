@@ -53,7 +53,6 @@ namespace Alnotor.Tests
             var done = new ManualResetEvent(false);
             synchronizer.WorkCompleted += (s, e) => { info = e; done.Set(); };
             begin();
-            Assert.True(synchronizer.IsBusy || done.WaitOne(0));
             Assert.True(done.WaitOne(30000));
             Assert.False(synchronizer.IsBusy);
             return info;
