@@ -161,7 +161,10 @@ namespace Alnotor.Tests
         public void BrokenDocument_StopsTheExchange_AndMovedAsideTheRunGoesOn()
         {
             File.WriteAllText(Path.Combine(terminal, "Out", "broken.xml"), "<doc");
+            File.WriteAllText(Path.Combine(terminal, "Out", "doc1.xml"), "<doc><Id>1</Id></doc>");
+            File.WriteAllText(Path.Combine(terminal, "Out", "doc2.xml"), "<doc><Id>2</Id></doc>");
             File.WriteAllText(Path.Combine(pc, "goods.txt"), "goods");
+            synchronizer.DocDeletingCondition = "/doc[Id='2']";
 
             var error = Assert.Throws<XmlException>(() => Exchange("Synchronize"));
             Assert.Equal(Path.Combine(pc, "Out", "broken.xml"), new Uri(error.SourceUri).LocalPath);
@@ -174,7 +177,8 @@ namespace Alnotor.Tests
 
             Exchange("Synchronize");
             Assert.True(File.Exists(Path.Combine(terminal, "In", "goods.txt")));
-            Assert.Empty(Directory.GetFiles(Path.Combine(pc, "Out")));
+            Assert.Equal(new[] { "doc1.xml", "doc2.xml" }, Directory.GetFiles(Path.Combine(pc, "Out")).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "doc1.xml" }, Directory.GetFiles(Path.Combine(terminal, "Out")).Select(Path.GetFileName));
         }
 
         [Fact]

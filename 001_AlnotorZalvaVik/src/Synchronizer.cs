@@ -81,7 +81,7 @@ namespace Alnotor.ZalvaVik
         public bool NotDeleteDocs { get; set; }
 
         /// <summary>
-        /// An XPath: when set, a document leaves the terminal only where it holds.
+        /// An XPath: when set, a document leaves the terminal only where it holds; a broken one, where it can't be read, leaves as without it.
         /// </summary>
         public string DocDeletingCondition { get; set; }
 
@@ -347,7 +347,7 @@ namespace Alnotor.ZalvaVik
 
                     bool delete = !NotDeleteDocs;
                     if (delete && !string.IsNullOrEmpty(DocDeletingCondition))
-                        delete = document != null && broken == null && document.SelectSingleNode(DocDeletingCondition) != null;
+                        delete = broken != null || document != null && document.SelectSingleNode(DocDeletingCondition) != null;
                     if (delete)
                         terminal.Delete(TerminalOutFolder, names[i]);
                     if (broken != null)
