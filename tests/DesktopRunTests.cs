@@ -26,5 +26,26 @@ namespace Alnotor.Tests
             Assert.True(run.WaitForExit(60000));
             Assert.Equal(0, run.ExitCode);
         }
+
+        [Fact]
+        public void DesktopRun_HandsEachArgumentWhole_ToDesktopMain()
+        {
+            // A copy of DesktopRun.exe beside a DesktopMain that writes down the arguments it gets.
+            string folder = Path.Combine(Path.GetTempPath(), "desktoprun test");
+            string got = Path.Combine(folder, "args.txt");
+            Directory.CreateDirectory(folder);
+            File.Delete(got);
+            File.Copy(typeof(DesktopRun.MainClass).Assembly.Location, Path.Combine(folder, "DesktopRun.exe"), true);
+            string desktopMain = Path.Combine(folder, "Alnotor.ZalvaVik.DesktopMain.exe");
+            File.WriteAllText(desktopMain, "#!/bin/sh\ncd \"$(dirname \"$0\")\" && printf '%s\\n' \"$@\" > args.new && mv args.new args.txt\n");
+            Process.Start("chmod", "+x \"" + desktopMain + "\"").WaitForExit();
+
+            var run = Process.Start(new ProcessStartInfo("mono", "DesktopRun.exe /file \"/tmp/My Docs/order.xml\"") { WorkingDirectory = folder, UseShellExecute = false });
+            Assert.True(run.WaitForExit(60000));
+            Assert.Equal(0, run.ExitCode);
+            for (int i = 0; i < 100 && !File.Exists(got); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(new[] { "/file", "/tmp/My Docs/order.xml" }, File.ReadAllLines(got));
+        }
     }
 }

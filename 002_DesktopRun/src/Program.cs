@@ -4,6 +4,7 @@ namespace DesktopRun
     using System.Diagnostics;
     using System.IO;
     using System.Reflection;
+    using System.Text.RegularExpressions;
 
     /// <summary>
     /// Desktop run
@@ -28,7 +29,9 @@ namespace DesktopRun
                 string desktopMain = Path.Combine(executablePath, "Alnotor.ZalvaVik.DesktopMain.exe");
 
                 ProcessStartInfo psi = new ProcessStartInfo(desktopMain);
-                psi.Arguments = string.Join(" ",args);
+                // Each argument is quoted, with its quotes and the backslashes before them
+                // escaped, so that one holding spaces reaches the application whole.
+                psi.Arguments = string.Join(" ", Array.ConvertAll(args, arg => "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\""));
 
                 // The launcher does not wait, so 0 means only that the application started, not
                 // how it ended.
