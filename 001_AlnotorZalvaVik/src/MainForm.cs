@@ -1233,13 +1233,15 @@ namespace Alnotor.ZalvaVik
 				}
 				catch (Exception ex)
 				{
-					this.Invoke(new Action(() => AddException(ex)));
+					if (IsHandleCreated)
+						this.Invoke(new Action(() => AddException(ex)));
 				}
 				finally
 				{
-					// Runs on the UI thread because the WinForms Timer must be enabled there; if
-					// the form is already disposed, Invoke throws on this pool thread.
-					this.Invoke(new Action(() => timer1.Enabled = true));
+					// Runs on the UI thread because the WinForms Timer must be enabled there; a
+					// form closed meanwhile has no window to invoke on and no timer to turn on.
+					if (IsHandleCreated)
+						this.Invoke(new Action(() => timer1.Enabled = true));
 				}
 			}
 			);
@@ -1294,9 +1296,6 @@ namespace Alnotor.ZalvaVik
 						// take the connection.
 						dev.Disconnect();
 					}
-					// This returns whether the Android probe succeeded or not, so the Windows
-					// Mobile check below is reached only when the Android probe throws.
-					return result;
 				}
 				catch (Exception ex)
 				{
