@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Data.SqlClient;
 using System.Linq;
 using Alnotor.Connectivity.MSSQL;
 using Alnotor.Connectivity.SqlServer;
@@ -40,11 +41,15 @@ namespace Alnotor.Tests
         }
 
         [Fact]
-        public void ConnectionString_JoinsValuesVerbatim()
+        public void ConnectionString_KeepsEachValueWhole_AndLeavesOutUnsetOnes()
         {
-            var property = new ConnectionProperty { DataSource = "srv", IntegratedSecurity = "false", MultipleActiveResultSets = "true", UserId = "u", Password = "p" };
-            Assert.Equal("data source=srv;initial catalog=;integrated security=false;MultipleActiveResultSets=true;User Id=u;Password=p",
-                property.ConnectionString());
+            var property = new ConnectionProperty { DataSource = "srv", MultipleActiveResultSets = "true", UserId = "u", Password = "pa;ss=1" };
+            var read = new SqlConnectionStringBuilder(property.ConnectionString());
+            Assert.Equal("srv", read.DataSource);
+            Assert.Equal("u", read.UserID);
+            Assert.Equal("pa;ss=1", read.Password);
+            Assert.True(read.MultipleActiveResultSets);
+            Assert.DoesNotContain("initial catalog", property.ConnectionString());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data.Common;
 using Alnotor.Connectivity.MSSQL.Interfaces;
 using MultiLang;
 
@@ -52,15 +53,17 @@ namespace Alnotor.Connectivity.MSSQL
         /// <returns>connection string</returns>
         public string ConnectionString()
         {
-            // Values are joined verbatim with no quoting or escaping, so a value containing ';' or
-            // '=' changes the meaning of the string; null properties become empty values, e.g.
-            // Catalog null gives "initial catalog=;".
-            return "data source=" + DataSource +
-                ";initial catalog=" + Catalog +
-                ";integrated security=" + IntegratedSecurity +
-                ";MultipleActiveResultSets=" + MultipleActiveResultSets +
-                ";User Id=" + UserId +
-                ";Password=" + Password;
+            // The builder quotes a value that holds ';', '=' or quotes, and leaves out a setting
+            // that is not set (null), so the server's default applies to it.
+            return new DbConnectionStringBuilder
+            {
+                ["data source"] = DataSource,
+                ["initial catalog"] = Catalog,
+                ["integrated security"] = IntegratedSecurity,
+                ["MultipleActiveResultSets"] = MultipleActiveResultSets,
+                ["User Id"] = UserId,
+                ["Password"] = Password
+            }.ConnectionString;
         }
     }
 
