@@ -563,8 +563,8 @@ namespace Alnotor.ZalvaVik.Desktop
         /// </summary>
         public static bool OneCMode
         {
-            // 1C mode needs both the OneC exchange type and a connection string. Any error reading
-            // settings counts as 1C mode, unlike the other modes, which default to false.
+            // 1C mode needs both the OneC exchange type and a connection string. An error reading
+            // settings (no app instance, so no settings) counts as no 1C mode, as in the other modes.
             get
             {
                 try
@@ -577,7 +577,7 @@ namespace Alnotor.ZalvaVik.Desktop
                 }
                 catch
                 {
-                    return true;
+                    return false;
                 }
             }
         }
@@ -813,6 +813,7 @@ namespace Alnotor.ZalvaVik.Desktop
 
                     MemoryStream str = new MemoryStream();
                     img.Save(str, System.Drawing.Imaging.ImageFormat.Png);
+                    img.Dispose();
                     str.Position = 0;
 
                     var ret = new System.Windows.Media.Imaging.BitmapImage();
@@ -844,6 +845,7 @@ namespace Alnotor.ZalvaVik.Desktop
 
                     MemoryStream str = new MemoryStream();
                     img.Save(str, System.Drawing.Imaging.ImageFormat.Png);
+                    img.Dispose();
                     str.Position = 0;
 
                     var ret = new System.Windows.Media.Imaging.BitmapImage();
