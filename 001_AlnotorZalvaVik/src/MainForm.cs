@@ -180,16 +180,16 @@ namespace Alnotor.ZalvaVik
 			{
 				try
 				{
-					var index = cf.AppSettings["AppInstanceId"];
-					if (!string.IsNullOrEmpty(index))
+					var appInstanceId = cf.AppSettings["AppInstanceId"];
+					if (!string.IsNullOrEmpty(appInstanceId))
 					{
 						var appsManager = new AppsManager();
-						AppInstance appInstance = appsManager.GetAppInstances(true).FindById(index);
+						AppInstance appInstance = appsManager.GetAppInstances(true).FindById(appInstanceId);
 						if (appInstance != null)
 						{
 							synchronizer.ExchangeMode = AppInstanceMode.AppsManager;
 							synchronizer.StorageConnector = new StorageConnector(false);
-							synchronizer.StorageConnector.SelectCurrentApp(index);
+							synchronizer.StorageConnector.SelectCurrentApp(appInstanceId);
 							synchronizer.AppInstance = synchronizer.StorageConnector.GetCurrentApp();
 						}
 					}
@@ -420,10 +420,10 @@ namespace Alnotor.ZalvaVik
 			// A single instance is kept by finding the main window by its title; the found window
 			// is shown and this process exits. This only works if the localized title matches
 			// Text.
-			int l = FindWindow(null, LR.Get("ZalvaVik: Терминальный обмен данными с ТСД"));
-			if (l != 0)
+			int hWnd = FindWindow(null, LR.Get("ZalvaVik: Терминальный обмен данными с ТСД"));
+			if (hWnd != 0)
 			{
-				ShowWindow(l, 5);
+				ShowWindow(hWnd, SW_SHOW);
 			}
 			else
 			{
