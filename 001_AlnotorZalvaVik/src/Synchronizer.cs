@@ -172,7 +172,7 @@ namespace Alnotor.ZalvaVik
                 StorageConnector = new StorageConnector(false);
             if (StorageConnector.CurrentAppId != appInstance.Id)
                 StorageConnector.SelectCurrentApp(appInstance.Id);
-            var authenticator = (Alnotor.Warehouse.Com.Security.UserAuthOn)new Alnotor.Warehouse.Com.Security.UserAuthFileForm(appInstance.Folder);
+            var authenticator = new Alnotor.Warehouse.Com.Security.UserAuthFileForm(appInstance.Folder);
             return authenticator.Authenticate(StorageConnector, Alnotor.Security.RoleUserGroup.Users, true);
         }
 

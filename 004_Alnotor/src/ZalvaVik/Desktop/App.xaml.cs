@@ -215,7 +215,7 @@ namespace Alnotor.ZalvaVik.Desktop
             System.Windows.Input.KeyEventArgs keyArgs = e as System.Windows.Input.KeyEventArgs;
             if (keyArgs.Key == Key.Enter || keyArgs.Key == Key.Return)
             {
-                System.Windows.Controls.TextBox related = (e.OriginalSource as UIElement) as System.Windows.Controls.TextBox;
+                System.Windows.Controls.TextBox related = e.OriginalSource as System.Windows.Controls.TextBox;
                 if (related == null)
                     return;
 
@@ -313,7 +313,7 @@ namespace Alnotor.ZalvaVik.Desktop
                 connectorTemp.SelectCurrentApp(Instance.Id);
 
                 // Login requires the administrators group.
-                var userAuthenticator = (Alnotor.Warehouse.Com.Security.UserAuthOn)new Alnotor.Warehouse.Com.Security.UserAuthFileForm(Instance.Folder);
+                var userAuthenticator = new Alnotor.Warehouse.Com.Security.UserAuthFileForm(Instance.Folder);
                 bool success = userAuthenticator.Authenticate(connectorTemp, Alnotor.Security.RoleUserGroup.Admins, true);
                 lastAuthResult = success;
                 if (!success)
