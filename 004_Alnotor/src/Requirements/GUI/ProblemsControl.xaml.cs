@@ -10,15 +10,15 @@ namespace Alnotor.Requirements.GUI
 		{
 			InitializeComponent();
 			// Sets logical and keyboard focus so keys reach the list at once.
-			fsf.Focus();
-			Keyboard.Focus(fsf);
+			problemsList.Focus();
+			Keyboard.Focus(problemsList);
 		}
 
-		private void fsf_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void problemsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			fsf.ScrollIntoView(fsf.SelectedItem);
+			problemsList.ScrollIntoView(problemsList.SelectedItem);
 			// Keeps keys on the list after each selection change.
-			fsf.Focus();
+			problemsList.Focus();
 		}
 	}
 }
