@@ -24,9 +24,9 @@ namespace DesktopRun
                 // CodeBase is a file URI, so LocalPath turns it back into a filesystem path before
                 // the folder is taken.
                 Uri uri = new Uri(Assembly.GetExecutingAssembly().CodeBase);
-                string executablePath = Path.GetDirectoryName(uri.LocalPath);
+                string executableFolder = Path.GetDirectoryName(uri.LocalPath);
 
-                string desktopMain = Path.Combine(executablePath, "Alnotor.ZalvaVik.DesktopMain.exe");
+                string desktopMain = Path.Combine(executableFolder, "Alnotor.ZalvaVik.DesktopMain.exe");
 
                 ProcessStartInfo psi = new ProcessStartInfo(desktopMain);
                 // Each argument is quoted, with its quotes and the backslashes before them
