@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Alnotor.Warehouse.Design;
-#region  ml
-#endregion
 namespace Alnotor.Connectivity.MSSQL.Interfaces
 {
     /// <summary>
