@@ -81,8 +81,8 @@ namespace Alnotor.ZalvaVik
 			// Array.IndexOf throws.
 			if (Array.IndexOf(StartupArgumens, "/minimized") != -1)
 				this.WindowState = FormWindowState.Minimized;
-			var h =  LR.Get("Synchronizer\\nohelp");
-			if (h != null && h != "")
+			var noHelp = LR.Get("Synchronizer\\nohelp");
+			if (noHelp != null && noHelp != "")
 			{
 				menuItem9.Visible = false;
 			}
@@ -305,10 +305,10 @@ namespace Alnotor.ZalvaVik
 			// holding the latest ticket goes on, so a burst of writes to update.txt starts one
 			// upload. The counter is not locked, so two threads may both see their ticket as the
 			// latest.
-			int n = ++lastChange;
+			int ticket = ++lastChange;
 			System.Threading.Thread.Sleep(1500);
 
-			if (n != lastChange)
+			if (ticket != lastChange)
 				return;
 
 			//Ждем, чтобы файл стал доступен
